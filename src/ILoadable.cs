@@ -1,0 +1,4 @@
+public interface ILoadable
+{
+    void Load();
+}

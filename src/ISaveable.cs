@@ -1,0 +1,4 @@
+public interface ISaveable
+{
+    void Save();
+}

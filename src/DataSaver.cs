@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class DataSaver : MonoBehaviour
 {
-    private int levelsCompleted = 2;
     private readonly string fileName = "PinguData";
     private readonly string fileSuffix = ".data";
 
@@ -31,7 +30,7 @@ public class DataSaver : MonoBehaviour
         }
 
         StreamWriter sw = new StreamWriter(file);
-        sw.WriteLine(tag_levelsCompleted + levelsCompleted);
+        sw.WriteLine(tag_levelsCompleted + GameData.levelsCompleted);
         // Closing the writer flushes it and closes the underlying stream.
         sw.Close();
     }

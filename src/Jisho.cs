@@ -25,7 +25,7 @@ public class Jisho : MonoBehaviour, ILoadable, ISaveable
 
     public void Save()
     {
-        string path = Application.persistentDataPath + fileName;
+        string path = Application.persistentDataPath + "/" + fileName;
         if (File.Exists(path) == false)
         {
             File.Create(path).Dispose();
@@ -45,7 +45,7 @@ public class Jisho : MonoBehaviour, ILoadable, ISaveable
         // The lookup must exist before the file is read, because every saved phrase is resolved
         // through it.
         SetupHashmap();
-        string path = Application.persistentDataPath + fileName;
+        string path = Application.persistentDataPath + "/" + fileName;
         learnedDictionary = new Dictionary<string, GameObject>();
         if (File.Exists(path))
         {

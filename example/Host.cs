@@ -61,12 +61,12 @@ public static class Host
                     Action(words[1])?.Release();
                     break;
                 case "click":
-                    Button button = Find<Button>(words[1]);
+                    Button button = Find<Button>(string.Join(" ", words.Skip(1)));
                     if (button != null && button.interactable) button.onClick.Invoke();
                     break;
                 case "slide":
-                    Slider slider = Find<Slider>(words[1]);
-                    if (slider != null) slider.value = Number(words, 2, 0);
+                    Slider slider = Find<Slider>(string.Join(" ", words.Skip(1).Take(words.Length - 2)));
+                    if (slider != null) slider.value = Number(words, words.Length - 1, 0);
                     break;
                 case "wait":
                     Engine.Run(Number(words, 1, 0));

@@ -118,7 +118,7 @@ namespace PDollarGestureRecognizer
                     result.GestureClass = template.Name;
                 }
             }
-            if (best < float.MaxValue) result.Score = Math.Max(0, 1 - 2 * best);
+            if (best < float.MaxValue) result.Score = Math.Max(0, 1 - 3 * best);
             return result;
         }
 

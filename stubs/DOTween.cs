@@ -23,7 +23,7 @@ namespace DG.Tweening
 
         public void Kill() => killed = true;
 
-        public bool IsActive() => !killed && !complete;
+        public bool IsActive() => !killed && !complete && target != null;
 
         internal void Advance(float dt)
         {

@@ -86,8 +86,6 @@ namespace UnityEngine.InputSystem
     {
         readonly List<InputAction> actions = new List<InputAction>();
 
-        public IReadOnlyList<InputAction> Actions => actions;
-
         public InputAction AddAction(string actionName, string controlPath = null)
         {
             var action = new InputAction(actionName, controlPath);

@@ -33,7 +33,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot { get; private set; }
 
@@ -51,7 +50,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Behaviour
     {
-        public Sprite sprite;
         public bool flipX;
     }
 

@@ -343,8 +343,6 @@ namespace UnityEngine
         public static float fixedDeltaTime => 0.02f;
         public static float unscaledDeltaTime => Engine.FrameTime;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : Engine.FrameTime * timeScale;
-        public static float time => (float)timeAsDouble;
-        public static float unscaledTime => (float)unscaledTimeAsDouble;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()

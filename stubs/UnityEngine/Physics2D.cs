@@ -56,18 +56,14 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 normal, point;
-        public float distance;
-        public Transform transform => collider == null ? null : collider.transform;
+        public Vector2 normal;
     }
 
     public static class Physics2D
@@ -184,8 +180,8 @@ namespace UnityEngine
             }
             else
             {
-                Engine.Send(pair.a.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = pair.b, otherCollider = pair.a });
-                Engine.Send(pair.b.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = pair.a, otherCollider = pair.b });
+                Engine.Send(pair.a.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = pair.b });
+                Engine.Send(pair.b.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = pair.a });
             }
         }
 
@@ -226,7 +222,7 @@ namespace UnityEngine
                 bestT = t;
                 Vector2 normal = tEnter <= 0 || enterAxis < 0 ? -dir
                     : enterAxis == 0 ? new Vector2(-Math.Sign(dir.x), 0) : new Vector2(0, -Math.Sign(dir.y));
-                best = new RaycastHit2D { collider = c, normal = normal, distance = t, point = origin + dir * t };
+                best = new RaycastHit2D { collider = c, normal = normal };
             }
             return best;
         }

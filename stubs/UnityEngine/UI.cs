@@ -23,8 +23,6 @@ namespace UnityEngine.Events
             return copy;
         }
 
-        public void RemoveAllListeners() => calls.Clear();
-
         protected void InvokeAll(params object[] args)
         {
             foreach (Delegate d in calls.ToArray()) d.DynamicInvoke(args);
@@ -34,14 +32,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() => InvokeAll();
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
     }
 }
@@ -91,7 +87,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool blocksRaycasts = true;
-        public bool interactable = true;
     }
 }
 

@@ -79,13 +79,9 @@ public static class Host
                     break;
             }
         }
-        catch (Exception e) when (!(e is IndexOutOfRangeException))
+        catch (Exception e)
         {
-            Engine.Output("Exception: " + (e.InnerException ?? e).Message);
-        }
-        catch (IndexOutOfRangeException)
-        {
-            Engine.Output("Missing argument for " + words[0]);
+            Engine.Output(e is IndexOutOfRangeException ? "Missing argument for " + words[0] : "Exception: " + (e.InnerException ?? e).Message);
         }
         return !Engine.QuitRequested;
     }

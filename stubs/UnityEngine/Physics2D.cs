@@ -83,6 +83,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            List<Collider2D> colliders = Colliders();
             foreach (Rigidbody2D rb in Engine.LiveObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Rigidbody2D>()).ToList())
             {
                 if (!rb.simulated || rb.Dead) continue;
@@ -92,13 +93,13 @@ namespace UnityEngine
                     continue;
                 }
                 rb.velocity += gravity * (rb.gravityScale * dt);
-                MoveDynamic(rb, dt);
+                MoveDynamic(rb, dt, colliders);
             }
             UpdateContacts();
         }
 
         /// <summary>Moves along x, then y, stopping at the surface of any solid collider of another object.</summary>
-        static void MoveDynamic(Rigidbody2D rb, float dt)
+        static void MoveDynamic(Rigidbody2D rb, float dt, List<Collider2D> colliders)
         {
             Collider2D own = rb.GetComponents<Collider2D>().FirstOrDefault(c => c.enabled && !c.isTrigger);
             Vector2 step = rb.velocity * dt;
@@ -107,7 +108,7 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)step;
                 return;
             }
-            List<Bounds> solids = Colliders()
+            List<Bounds> solids = colliders
                 .Where(c => !c.isTrigger && !IsUnder(c.transform, rb.transform))
                 .Select(c => c.bounds).ToList();
             for (int axis = 0; axis < 2; axis++)

@@ -44,6 +44,8 @@ public abstract class GameTest : IDisposable
 
     protected static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
 
+    protected static Transform Grid => GameObject.Find("KanjiBar/Grid").transform;
+
     protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     public void Dispose()

@@ -13,8 +13,6 @@ public class LevelTests : GameTest
 
     void Listen() => KanjiBroadcast.Instance.OnKanjiDrawn += (kanji, player) => broadcasts.Add(kanji);
 
-    static Transform Grid => GameObject.Find("KanjiBar/Grid").transform;
-
     [Fact]
     public void TilesPlayTheirEffectsAndBroadcastAfterActivateTime()
     {

@@ -8,8 +8,6 @@ using Xunit;
 /// <summary>Playing the example's first level: moving, winning, failing, pickups, platforms and water.</summary>
 public class PlayTests : GameTest
 {
-    static Transform Grid => GameObject.Find("KanjiBar/Grid").transform;
-
     [Fact]
     public void PlayerWalksAfterTheWipeAndStopsAtObstacles()
     {

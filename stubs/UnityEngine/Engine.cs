@@ -236,9 +236,9 @@ namespace UnityEngine
             ActiveSceneIndex = index;
             Output("[scene] " + scenes[index].name);
             built = new List<GameObject>();
-            suspended++;
+            Suspend();
             try { scenes[index].build(); }
-            finally { suspended--; }
+            finally { Resume(); }
             List<GameObject> made = built;
             built = null;
             foreach (GameObject go in made)

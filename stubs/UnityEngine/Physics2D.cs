@@ -95,7 +95,7 @@ namespace UnityEngine
                 rb.velocity += gravity * (rb.gravityScale * dt);
                 MoveDynamic(rb, dt, colliders);
             }
-            UpdateContacts();
+            UpdateContacts(colliders);
         }
 
         /// <summary>Moves along x, then y, stopping at the surface of any solid collider of another object.</summary>
@@ -144,9 +144,8 @@ namespace UnityEngine
         static bool Overlaps(Bounds a, Bounds b, int axis, float slack) =>
             Min(a, axis) < Max(b, axis) + slack && Max(a, axis) > Min(b, axis) - slack;
 
-        static void UpdateContacts()
+        static void UpdateContacts(List<Collider2D> all)
         {
-            List<Collider2D> all = Colliders();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)

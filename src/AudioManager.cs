@@ -24,7 +24,7 @@ public class AudioManager : MonoBehaviour
         {
             if (instance == null)
             {
-                SetSingleton();
+                instance = SetSingleton();
             }
             return instance;
         }
@@ -57,7 +57,7 @@ public class AudioManager : MonoBehaviour
         
         // A copy arriving with a reloaded scene is destroyed, so the kept instance's music carries
         // on without restarting.
-        if (instance != null)
+        if (instance != null && instance != this)
         {
             Destroy(this.gameObject);
         }

@@ -45,16 +45,19 @@ public class EndScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Called when a level is won. It fills the panel from the level after the current one and arms
-    /// continue input.
+    /// Called when a level is won. It fills the panel from the level after the current one, if
+    /// there is one, and arms continue input.
     /// </summary>
     public void SetupNextLevel()
     {
         LevelAsset currLevel = PlayerController.Instance.CurrLevel;
         LevelAsset nextLevel = PlayerController.Instance.LevelList.GetNextLevel(currLevel);
         thisLevelName.text = currLevel.levelName;
-        nextLevelName.text = nextLevel.levelName;
-        nextLevelSnapshot.sprite = nextLevel.levelSnapshot;
+        if (nextLevel != null)
+        {
+            nextLevelName.text = nextLevel.levelName;
+            nextLevelSnapshot.sprite = nextLevel.levelSnapshot;
+        }
 
         atEndScreen = true;
     }

@@ -58,6 +58,8 @@ public class Floatie : MonoBehaviour, IWaterAffectable
     {
         inWater = true;
 
+        // Only the latest water block reports to this float.
+        if (waterBlock != null) waterBlock.OnUpdatedWaterTop -= UpdateFloatCenter;
         waterBlock = wb;
         waterBlock.OnUpdatedWaterTop += UpdateFloatCenter; // Move float with water.
 

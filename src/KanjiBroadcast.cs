@@ -62,7 +62,7 @@ public class KanjiBroadcast : MonoBehaviour, IInputReceivable
         // becomes (960, 550, 0).
         endPos.Set(endPos.x + Screen.width/2f, endPos.y + Screen.height/2f, 0);
         startPos.Set(startPos.x + Screen.width / 2f, startPos.y + Screen.height / 2f, 0);
-        giantKanjiScale = giantKana.transform.localScale;
+        giantKanjiScale = giantKanji.transform.localScale;
         inputsEnabled = true;
         lockedOut = false;
     }

@@ -34,14 +34,19 @@ public class LevelSelectButton : MonoBehaviour
         lvlIcon.sprite = la.levelSnapshot;
         lvlNumber.text = worldIndex + " - " + levelIndex + "\n" + la.levelName;
 
-        // The global level number is (world - 1) * 15 + level. A button unlocks when that number
-        // is at most levelsCompleted + 1, e.g. world 2 level 3 is 18 and needs 17 completed.
-        if (locked || (worldIndex - 1) * 15 + levelIndex <= GameData.levelsCompleted + 1)
+        // The global level number is (world - 1) * 25 + level, as LevelSelect lays the worlds out.
+        // A button unlocks when that number is at most levelsCompleted + 1, and locks otherwise,
+        // e.g. world 2 level 3 is 28 and needs 27 completed.
+        if (locked || (worldIndex - 1) * 25 + levelIndex <= GameData.levelsCompleted + 1)
         {
-            if(locked && (worldIndex-1) * 15 + levelIndex <= GameData.levelsCompleted + 1)
+            if(locked && (worldIndex-1) * 25 + levelIndex <= GameData.levelsCompleted + 1)
             {
                 Unlock();
             }
+        }
+        else
+        {
+            Lock();
         }
 
         if (bounce)

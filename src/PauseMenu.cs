@@ -157,7 +157,9 @@ public class PauseMenu : MonoBehaviour
         WipeTransition.Instance.Reset(() =>
         {
             LevelAsset currLevel = PlayerController.Instance.CurrLevel;
-            SceneManager.LoadScene(PlayerController.Instance.LevelList.GetNextLevel(currLevel).sceneName);
+            LevelAsset nextLevel = PlayerController.Instance.LevelList.GetNextLevel(currLevel);
+            if (nextLevel != null)
+                SceneManager.LoadScene(nextLevel.sceneName);
         });
     }
 

@@ -43,9 +43,9 @@ public class Screenshake : MonoBehaviour
         float time = 0f;
         while (time < duration)
         {
-            // The random point is offset from the current position, while the curve blends from
-            // the rest position toward it. A curve value of 0.5 lands halfway.
-            Vector3 randomPoint = Random.insideUnitSphere * intensity + camera.transform.position;
+            // The random point is offset from the rest position, and the curve blends from the
+            // rest position toward it. A curve value of 0.5 lands halfway.
+            Vector3 randomPoint = Random.insideUnitSphere * intensity + startPos;
 
             Vector3 v = Vector3.Lerp(startPos, randomPoint, shakeCurve.Evaluate(time / duration));
 

@@ -29,6 +29,11 @@ public class SpeedController : MonoBehaviour, IWaterAffectable
         }
 
         inWater = startInWater;
+        if (startInWater)
+        {
+            pc.MoveSpeed = regularSpeed * waterSpeedFactor;
+            pc.gameObject.GetComponent<Rigidbody2D>().gravityScale = regularGravity * waterGravityFactor;
+        }
     }
 
     public void OnEnterWater(GameObject waterSource)

@@ -37,16 +37,17 @@ public class VolumeSettings : MonoBehaviour
         // Sliders use 0 to 100, while prefs and the mixer math use 0 to 1.
         masterSlider.value = vol * 100;
         // Converts linear volume to decibels as 20·log10(v). For example, 0.6 gives about −4.4 dB
-        // and 1 gives 0.01. At 0, Log10 yields negative infinity.
-        audioMixer.SetFloat(MASTER_KEY, 0.01f + (Mathf.Log10(vol) * 20));
+        // and 1 gives 0.01. Volume is floored at 0.0001, about −80 dB, as Log10(0) is negative
+        // infinity.
+        audioMixer.SetFloat(MASTER_KEY, 0.01f + (Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20));
 
         vol = PlayerPrefs.GetFloat(MUSIC_KEY, DEFAULT_VOLUME);
         musicSlider.value = vol * 100;
-        audioMixer.SetFloat(MUSIC_KEY, 0.01f + (Mathf.Log10(vol) * 20));
+        audioMixer.SetFloat(MUSIC_KEY, 0.01f + (Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20));
 
         vol = PlayerPrefs.GetFloat(SFX_KEY, DEFAULT_VOLUME);
         sfxSlider.value = vol * 100;
-        audioMixer.SetFloat(SFX_KEY, 0.01f + (Mathf.Log10(vol) * 20));
+        audioMixer.SetFloat(SFX_KEY, 0.01f + (Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20));
     }
 
     /// <summary>
@@ -56,20 +57,20 @@ public class VolumeSettings : MonoBehaviour
     {
         float vol = masterSlider.value / 100;
         PlayerPrefs.SetFloat(MASTER_KEY, vol);
-        audioMixer.SetFloat(MASTER_KEY, 0.01f + (Mathf.Log10(vol) * 20));
+        audioMixer.SetFloat(MASTER_KEY, 0.01f + (Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20));
     }
 
     public void UpdateMusicVol()
     {
         float vol = musicSlider.value / 100;
         PlayerPrefs.SetFloat(MUSIC_KEY, vol);
-        audioMixer.SetFloat(MUSIC_KEY, 0.01f + Mathf.Log10(vol) * 20);
+        audioMixer.SetFloat(MUSIC_KEY, 0.01f + Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20);
     }
 
     public void UpdateSFXVol()
     {
         float vol = sfxSlider.value / 100;
         PlayerPrefs.SetFloat(SFX_KEY, vol);
-        audioMixer.SetFloat(SFX_KEY, 0.01f + (Mathf.Log10(vol) * 20));
+        audioMixer.SetFloat(SFX_KEY, 0.01f + (Mathf.Log10(Mathf.Max(vol, 0.0001f)) * 20));
     }
 }

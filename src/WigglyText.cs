@@ -47,14 +47,14 @@ public class WigglyText : MonoBehaviour
             {
                 tTime -= 1f;
             }
-            
-            yield return null;
 
             int count = message.textInfo.characterCount;
             
             for (int i = 0; i < count; i++)
             {
                 TMP_CharacterInfo curChar = message.textInfo.characterInfo[i];
+                // Spaces have no quad of their own.
+                if (!curChar.isVisible) continue;
 
                 // Letter i is shifted i/n through the cycle. With 10 letters, letter 3 is 0.3
                 // ahead.
@@ -71,11 +71,17 @@ public class WigglyText : MonoBehaviour
                 float y = wiggleCurve.Evaluate(alphaVal) * wiggleHeight;
                 Vector3 offset = new Vector3(0f, y);
 
-                curChar.vertex_BL.position = new Vector3(0, y);
-                curChar.vertex_BR.position = new Vector3(0, y);
-                curChar.vertex_TL.position = new Vector3(0, y);
-                curChar.vertex_TR.position = new Vector3(0, y);
+                // The quad's corners go into the mesh, offset from where the layout put them.
+                Vector3[] vertices = message.textInfo.meshInfo[curChar.materialReferenceIndex].vertices;
+                vertices[curChar.vertexIndex] = curChar.vertex_BL.position + offset;
+                vertices[curChar.vertexIndex + 1] = curChar.vertex_TL.position + offset;
+                vertices[curChar.vertexIndex + 2] = curChar.vertex_TR.position + offset;
+                vertices[curChar.vertexIndex + 3] = curChar.vertex_BR.position + offset;
             }
+            message.UpdateVertexData();
+
+            // Waiting after the changes, not after ForceMeshUpdate, lets the frame show them.
+            yield return null;
         }
     }
 }

@@ -58,13 +58,26 @@ public class EngineTests : GameTest
     }
 
     [Fact]
-    public void DestroyedSingletonGivesWayToTheNextScenesCopy()
+    public void SingletonsAreFoundBeforeAwakeAndGiveWayWhenDestroyed()
     {
         WipeTransition first = null, second = null;
-        Engine.RegisterScene("A", () => first = Wipe());
+        AudioManager early = null;
+        Engine.RegisterScene("A", () =>
+        {
+            first = Wipe();
+            var go = new GameObject("AudioManager");
+            AudioManager audio = go.AddComponent<AudioManager>();
+            audio.musicSource = audio.miscSFXSource = go.AddComponent<AudioSource>();
+            early = AudioManager.Instance;
+        });
         Engine.RegisterScene("B", () => second = Wipe());
         Engine.Start();
+        Engine.Frame();
         Assert.Same(first, WipeTransition.Instance);
+        Assert.NotNull(early);
+        Assert.True(early != null);
+        Assert.Same(early, AudioManager.Instance);
+        Assert.True(early.musicSource.isPlaying);
 
         UnityEngine.SceneManagement.SceneManager.LoadScene("B");
         Engine.Frame();

@@ -98,7 +98,13 @@ public class LevelTests : GameTest
         Assert.Equal("MainMenu", Scene);
         Assert.Equal(1f, Time.timeScale);
 
-        Do("click Menu/OpenLevelSelect", "click LevelSelect/Level1", "wait 1.5", "press Pause");
+        // The last level has nothing to skip to, so the wipe opens on it again.
+        GameData.levelsCompleted = 27;
+        Do("click Menu/OpenLevelSelect", "click Menu/PrevWorld", "click LevelSelect/Level3", "wait 1.5");
+        Do("press Pause", "click PauseMenu/Panel/SkipLevel", "wait 1.6");
+        Assert.Equal("Level2-3", Scene);
+        Assert.Equal(0f, Get<Image>("Wipe").fillAmount, 3);
+        Do("press Pause");
         Assert.False(Host.Execute("click PauseMenu/Panel/Quit"));
     }
 

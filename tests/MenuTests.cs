@@ -63,19 +63,28 @@ public class MenuTests : GameTest
         Assert.True(Get<Animator>("Menu").GetBool("OpenLevelSelect"));
         Assert.Equal("1 - 1\nMeadow 1", Get<TMP_Text>("LevelSelect/Level1").text);
         Assert.Equal("Snapshot 1-1", Get<Image>("LevelSelect/Level1").sprite.name);
+        Assert.True(Get<Button>("LevelSelect/Level1").interactable);
+        Assert.False(Get<Button>("LevelSelect/Level2").interactable);
 
+        // 25 levels a world: with 25 done, world 2's first level is open and its second is not.
+        GameData.levelsCompleted = 25;
         Do("click Menu/NextWorld", "wait 0.2");
         Assert.Equal("2 - 1\nRiverside 1", Get<TMP_Text>("LevelSelect/Level1").text);
+        Assert.True(Get<Button>("LevelSelect/Level1").interactable);
+        Assert.False(Get<Button>("LevelSelect/Level2").interactable);
         Assert.True(GameObject.Find("LevelSelect/Level1").transform.position.y > 0.1f);
         Do("wait 0.5");
         Assert.Equal(0f, GameObject.Find("LevelSelect/Level1").transform.position.y);
         Do("click Menu/NextWorld");
         Assert.Equal("1 - 3\nMeadow 3", Get<TMP_Text>("LevelSelect/Level3").text);
+        Assert.True(Get<Button>("LevelSelect/Level2").interactable);
         Do("click Menu/PrevWorld");
         Assert.Equal("2 - 3\nRiverside 3", Get<TMP_Text>("LevelSelect/Level3").text);
 
         Do("click LevelSelect/Level2", "wait 0.1");
-        Assert.Equal("Level2-2", Scene);
+        Assert.Equal("MainMenu", Scene);
+        Do("click LevelSelect/Level1", "wait 0.1");
+        Assert.Equal("Level2-1", Scene);
 
         Engine.Reset();
         Boot();

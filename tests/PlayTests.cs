@@ -40,7 +40,8 @@ public class PlayTests : GameTest
         PlayerController pc = StartLevel();
         var broadcasts = new List<string>();
         KanjiBroadcast.Instance.OnKanjiDrawn += (kanji, player) => broadcasts.Add(kanji);
-        Do("press Tile1", "press Move -1", "wait 0.5", "release Move", "press Tile4", "wait 2.5", "press Move 1", "wait 1.8");
+        string[] burnFetchWindAndRun = { "press Tile1", "press Move -1", "wait 0.5", "release Move", "press Tile4", "wait 2.5", "press Move 1", "wait 1.8" };
+        Do(burnFetchWindAndRun);
         Assert.True(Get<AudioSource>("Exit").isPlaying);
         Assert.True(pc.GetComponent<Animator>().GetBool("Happy"));
         Do("release Move", "press Tile3", "wait 1.4");
@@ -53,6 +54,18 @@ public class PlayTests : GameTest
         Assert.Equal("Snapshot 1-2", Get<Image>("EndScreen/Snapshot").sprite.name);
         Do("press Continue", "wait 1.1");
         Assert.Equal("Level1-2", Scene);
+
+        // The last level has no next one: the end screen still comes up, and Continue stays put.
+        Engine.Reset();
+        GameData.levelsCompleted = 27;
+        Boot();
+        Do("click Menu/OpenLevelSelect", "click Menu/PrevWorld", "click LevelSelect/Level3", "wait 1.5");
+        Do(burnFetchWindAndRun);
+        Do("release Move", "wait 2");
+        Assert.Equal("Riverside 3", Get<TMP_Text>("EndScreen/ThisLevel").text);
+        Do("press Continue", "wait 1.1");
+        Assert.Contains("No next level found!", Log.ToString());
+        Assert.Equal("Level2-3", Scene);
     }
 
     [Fact]
@@ -187,6 +200,18 @@ public class PlayTests : GameTest
         Assert.Equal(5f, pc.MoveSpeed);
         Assert.Equal(1f, pc.Rb.gravityScale);
 
+        // A controller set to start in water slows the player from its start.
+        Object.Destroy(pc.GetComponent<SpeedController>());
+        Do("wait 0.1");
+        SpeedController inWater = pc.gameObject.AddComponent<SpeedController>();
+        inWater.pc = pc;
+        inWater.waterSpeedFactor = inWater.waterGravityFactor = 0.5f;
+        inWater.startInWater = true;
+        pc.transform.position = new Vector3(15.5f, 0);
+        Do("wait 0.1");
+        Assert.Equal(2.5f, pc.MoveSpeed);
+        Assert.Equal(0.5f, pc.Rb.gravityScale);
+
         Do("press Tile3", "wait 1.6");
         Assert.InRange(floatie.position.y, 1.24f, 1.51f);
     }
@@ -206,6 +231,11 @@ public class PlayTests : GameTest
         pc.transform.position = new Vector3(13, 0);
         Do("release Move", "wait 1");
         Assert.Equal(0f, background.position.x, 2);
-        Assert.Equal(8, Get<TMP_Text>("LevelTitle/Text").textInfo.characterCount);
+        TMP_Text title = Get<TMP_Text>("LevelTitle/Text");
+        Assert.Equal(8, title.textInfo.characterCount);
+        // The first letter's mesh corner is lifted by the wave, and kept in its place in the row.
+        Vector3 corner = title.textInfo.meshInfo[0].vertices[0];
+        Assert.Equal(0f, corner.x);
+        Assert.InRange(corner.y, 0.5f, 5f);
     }
 }

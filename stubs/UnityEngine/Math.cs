@@ -100,6 +100,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => Math.Abs(f);
+        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Ceil(float f) => MathF.Ceiling(f);
         public static float Log10(float f) => MathF.Log10(f);
         public static float Clamp01(float f) => Clamp(f, 0, 1);

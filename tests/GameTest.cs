@@ -37,6 +37,13 @@ public abstract class GameTest : IDisposable
         return PlayerController.Instance;
     }
 
+    /// <summary>From the main menu, with every level completed, opens the last level (world 2, level 3).</summary>
+    protected static void OpenLastLevel()
+    {
+        GameData.levelsCompleted = 27;
+        Do("click Menu/OpenLevelSelect", "click Menu/PrevWorld", "click LevelSelect/Level3", "wait 1.5");
+    }
+
     protected static void Do(params string[] commands)
     {
         foreach (string command in commands) Host.Execute(command);

@@ -99,8 +99,7 @@ public class LevelTests : GameTest
         Assert.Equal(1f, Time.timeScale);
 
         // The last level has nothing to skip to, so the wipe opens on it again.
-        GameData.levelsCompleted = 27;
-        Do("click Menu/OpenLevelSelect", "click Menu/PrevWorld", "click LevelSelect/Level3", "wait 1.5");
+        OpenLastLevel();
         Do("press Pause", "click PauseMenu/Panel/SkipLevel", "wait 1.6");
         Assert.Equal("Level2-3", Scene);
         Assert.Equal(0f, Get<Image>("Wipe").fillAmount, 3);

@@ -57,9 +57,8 @@ public class PlayTests : GameTest
 
         // The last level has no next one: the end screen still comes up, and Continue stays put.
         Engine.Reset();
-        GameData.levelsCompleted = 27;
         Boot();
-        Do("click Menu/OpenLevelSelect", "click Menu/PrevWorld", "click LevelSelect/Level3", "wait 1.5");
+        OpenLastLevel();
         Do(burnFetchWindAndRun);
         Do("release Move", "wait 2");
         Assert.Equal("Riverside 3", Get<TMP_Text>("EndScreen/ThisLevel").text);
